@@ -21,7 +21,7 @@ namespace SmartMahjongg
 			_canwritelogfile = false;
 			try
 			{
-				_logfile = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase), "tracelog.txt");
+				_logfile = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "tracelog.txt");
 				if (File.Exists(_logfile))
 				{
 					File.Delete(_logfile);
@@ -69,7 +69,7 @@ namespace SmartMahjongg
 			Write("Assembly Name: " + assemblyName);
 
 			// Assembly Path
-			string assemblyPath = Path.GetDirectoryName(asm.GetName().CodeBase);
+			string assemblyPath = Path.GetDirectoryName(asm.Location);
 			Write("Assembly Path: " + assemblyPath);
 
 			// Assembly Version

@@ -231,11 +231,11 @@ namespace SmartMahjongg
 				this.Refresh();
 				if (statusBar1 == null)
 				{
-					_mahjongg = new MahjonggCore(Size);
+					_mahjongg = new MahjonggCore(ClientSize);
 				}
 				else
 				{
-					_mahjongg = new MahjonggCore(new Size(Width, Height - statusBar1.Height));
+					_mahjongg = new MahjonggCore(new Size(ClientSize.Width, ClientSize.Height - statusBar1.Height));
 				}
 				_mahjongg.Statusbar = statusBar1;
 				_mahjongg.Parent = this;
@@ -547,11 +547,11 @@ namespace SmartMahjongg
 			{
 				if (statusBar1 == null)
 				{
-					_mahjongg.Size = Size;
+					_mahjongg.Size = ClientSize;
 				}
 				else
 				{
-					_mahjongg.Size = new Size(Width, Height - statusBar1.Height);
+					_mahjongg.Size = new Size(ClientSize.Width, ClientSize.Height - statusBar1.Height);
 				}
 			}
 			this.Refresh();

@@ -89,7 +89,7 @@ namespace SmartMahjongg
          // The config file
          NameValueCollection settings = new NameValueCollection();
          _settings = new NameValueCollection();
-         _configfile = Path.Combine(Path.GetDirectoryName(_executingassembly.GetName().CodeBase), "settings.xml");
+         _configfile = Path.Combine(Path.GetDirectoryName(_executingassembly.Location), "settings.xml");
 
          // Read values from Settings file
          if( File.Exists(_configfile) )
@@ -252,7 +252,7 @@ namespace SmartMahjongg
       /// </summary>
       public static string AssemblyPath
       {
-         get { return Path.GetDirectoryName(_executingassembly.GetName().CodeBase); }
+         get { return Path.GetDirectoryName(_executingassembly.Location); }
       }
 
 
@@ -471,7 +471,7 @@ namespace SmartMahjongg
          }
          if ( _cultures[name] != null )
          {
-            string file = Path.Combine(AssemblyPath, name + "\\" + AssemblyName + ".resources.dll");
+            string file = Path.Combine(AssemblyPath, name + Path.DirectorySeparatorChar + AssemblyName + ".resources.dll");
 
             if( name == "en" || File.Exists(file) )
             {

@@ -11,6 +11,7 @@ namespace SmartMahjongg
    /// </remarks>
    public sealed class SysWin32
    {
+      [StructLayout(LayoutKind.Sequential)]
       public class ProcessInfo
       {
          public int hProcess;

@@ -1,0 +1,4 @@
+using System.Reflection;
+
+[assembly: AssemblyTitle("Smart Mahjongg")]
+[assembly: AssemblyVersion("1.0.0")]
