@@ -154,7 +154,7 @@ namespace SmartMahjongg {
 			// buttonReset
 			// 
 			this.buttonReset.Location = new System.Drawing.Point(96, 250);
-			this.buttonReset.Size = new System.Drawing.Size(104, 20);
+			this.buttonReset.Size = new System.Drawing.Size(104, 22);
 			this.buttonReset.Text = "Reset";
 			this.buttonReset.Click += new System.EventHandler(this.buttonReset_Click);
 			// 

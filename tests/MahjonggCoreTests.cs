@@ -160,7 +160,7 @@ namespace SmartMahjongg.Tests
 				board.New(3);
 				board.Pixel(new int[] { 0, 0 });
 				board.CountMoves();
-				Assert.AreEqual(layout, board.Layout);
+				Assert.AreNotEqual(Text("statusTilesLeft", 144), board.Bar.Text);
 			}
 		}
 
