@@ -28,7 +28,12 @@ namespace SmartMahjongg.Tests
 
 		public void Tap(int[] tile)
 		{
-			OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, tile[0] * 20 + 10, tile[1] * 20 + 10, 0));
+			TapAt(tile[0] * 20 + 10, tile[1] * 20 + 10);
+		}
+
+		public void TapAt(int x, int y)
+		{
+			OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
 		}
 
 		public Color Pixel(int[] tile)
@@ -119,7 +124,7 @@ namespace SmartMahjongg.Tests
 	[TestFixture]
 	public class MahjonggCoreTests
 	{
-		const int Won = 2008, Stuck = 9;	// deals that PlayOut wins and that soon have no free pair
+		const int Won = 2008, Stuck = 9, Covered = 3;	// deals that PlayOut wins, that soon have no free pair, and whose covered tile matches a free one
 
 		static string Text(string key, object value)
 		{
@@ -175,6 +180,30 @@ namespace SmartMahjongg.Tests
 			Assert.IsTrue(board.Marked(free));
 			board.Tap(free);
 			Assert.IsFalse(board.Marked(free));
+		}
+
+		[Test]
+		public void ACoveredTileCannotBeChosen()
+		{
+			// Turrets on 252x172 pixels: tiles of 20, each layer 4 up and left of the one below
+			Board board = new Board(Covered);
+			board.Size = new Size(252, 172);
+			board.Layout = "2";
+			board.New(Covered);
+			string text = board.Bar.Text;
+			List<Point> free = new List<Point>();
+			for (int row = 2; row < 6; row++)
+				free.AddRange(new Point[] { new Point(22, row * 20 + 22), new Point(242, row * 20 + 22) });
+			foreach (int column in new int[] { 0, 1, 10, 11 })
+				foreach (int row in new int[] { 0, 1, 6, 7 })
+					free.Add(new Point(column * 20 + 10, row * 20 + 10));
+			foreach (Point p in free)
+			{
+				board.TapAt(30, 50);	// the base tile under the top left tower shows only there
+				board.TapAt(p.X, p.Y);
+				Assert.AreEqual(text, board.Bar.Text);
+				board.TapAt(p.X, p.Y);
+			}
 		}
 
 		[Test]
