@@ -155,7 +155,10 @@ namespace SmartMahjongg
 		public void RefreshTileset()
 		{
 			LogManager.Write("Enter MahjonggCore.RefreshTileset()");
+
 			Invalidate();
+
+			LogManager.Write("Quit MahjonggCore.RefreshTileset()");
 		}
 
 		public void CountMoves()
