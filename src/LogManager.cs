@@ -30,11 +30,10 @@ namespace SmartMahjongg
 
 				Diagnostic();
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
 				_canwritelogfile = false;
 				MessageBox.Show("ERROR! Can't create a new log file!");
-				throw e;
 			}
 		}
 
@@ -53,11 +52,10 @@ namespace SmartMahjongg
 					sw.Flush();
 				}
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
 				_canwritelogfile = false;
 				MessageBox.Show("ERROR! Can't write to the log file!");
-				throw e;
 			}
 		}
 

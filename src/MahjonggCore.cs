@@ -204,15 +204,22 @@ namespace SmartMahjongg
 		{
 			LogManager.Write("Enter MahjonggCore.SaveToFile()");
 
-			using (StreamWriter writer = new StreamWriter(path))
+			try
 			{
-				writer.WriteLine(_gamenumber);
-				writer.WriteLine(_layout);
-				writer.WriteLine(Seconds);
-				foreach (int[] move in _moves)
+				using (StreamWriter writer = new StreamWriter(path))
 				{
-					writer.WriteLine("{0} {1}", move[0], move[1]);
+					writer.WriteLine(_gamenumber);
+					writer.WriteLine(_layout);
+					writer.WriteLine(Seconds);
+					foreach (int[] move in _moves)
+					{
+						writer.WriteLine("{0} {1}", move[0], move[1]);
+					}
 				}
+			}
+			catch (Exception ex)
+			{
+				LogManager.Write("Unable to save the game : " + ex.Message);
 			}
 
 			LogManager.Write("Quit MahjonggCore.SaveToFile()");

@@ -128,7 +128,7 @@ namespace SmartMahjongg
 
          Regex myRegex;
 
-         myRegex = new Regex("^(de|en|es|fr|it|pl|ru|sk)$");
+         myRegex = new Regex("^(de|en|es|fr|he|it|pl|ru|sk)$");
          if( settings.Get("Language") == null
              || settings.Get("Language") == ""
              || !myRegex.Match(settings.Get("Language")).Success )
@@ -380,9 +380,10 @@ namespace SmartMahjongg
       public static void Save()
       {
          LogManager.Write("Enter Settings.Save()");
-         XmlTextWriter writer = new XmlTextWriter(_configfile, Encoding.UTF8);
+         XmlTextWriter writer = null;
          try
          {
+            writer = new XmlTextWriter(_configfile, Encoding.UTF8);
             writer.WriteStartDocument();
             writer.WriteStartElement("configuration");
             writer.WriteStartElement("appSettings");
@@ -410,7 +411,7 @@ namespace SmartMahjongg
          }
          finally
          {
-            writer.Close();
+            if( writer != null ) writer.Close();
          }
       }
 

@@ -255,6 +255,7 @@ namespace SmartMahjongg.Tests
 			int[][] match = board.FreeMatches()[0];
 			board.TryPair(match[0], match[1]);
 			board.SaveToFile(path);
+			board.SaveToFile(Path.GetTempPath());	// a file that can't be opened is logged, not thrown
 
 			Board loaded = new Board(2);
 			Assert.AreEqual(1, loaded.LoadFromFile(path));

@@ -11,17 +11,26 @@ namespace SmartMahjongg.Tests
 		public void SettingsFileIsReadBackAndInvalidValuesFallBack()
 		{
 			string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "settings.xml");
+			string hebrew = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "he");
 			try
 			{
+				// a Hebrew translation beside the exe makes Hebrew a supported language
+				Directory.CreateDirectory(hebrew);
+				File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "de/SmartMahjongg.resources.dll"),
+					Path.Combine(hebrew, "SmartMahjongg.resources.dll"), true);
+				Directory.CreateDirectory(file);
+				Settings.Save();	// a settings file that can't be opened is logged, not thrown
+				Directory.Delete(file);
 				InFreshDomain(SaveSome);
-				Assert.AreEqual("b 2 77", InFreshDomain(Read));
+				Assert.AreEqual("b 2 77 he", InFreshDomain(Read));
 				File.WriteAllText(file, "<configuration><appSettings><add key=\"Tileset\" value=\"x\" />"
 					+ "<add key=\"Layout\" value=\"7\" /><add key=\"Highscore\" value=\"abc\" /></appSettings></configuration>");
-				Assert.AreEqual("a 0 0", InFreshDomain(Read));
+				StringAssert.StartsWith("a 0 0 ", InFreshDomain(Read));
 			}
 			finally
 			{
 				File.Delete(file);
+				Directory.Delete(hebrew, true);
 			}
 		}
 
@@ -45,12 +54,44 @@ namespace SmartMahjongg.Tests
 			Settings.Tileset = "b";
 			Settings.Layout = "2";
 			Settings.Highscore = 77;
+			Settings.Language = "he";
 			Settings.Save();
 		}
 
 		static void Read()
 		{
-			AppDomain.CurrentDomain.SetData("read", Settings.Tileset + " " + Settings.Layout + " " + Settings.Highscore);
+			AppDomain.CurrentDomain.SetData("read", Settings.Tileset + " " + Settings.Layout + " " + Settings.Highscore
+				+ " " + Settings.Language);
+		}
+
+		[Test]
+		public void ALockedTraceLogStopsTheTraceButNotTheGame()
+		{
+			string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tracelog.txt");
+			InFreshDomain(WriteWhileLocked);
+			using (File.Open(log, FileMode.OpenOrCreate, FileAccess.Read, FileShare.None))
+			{
+				InFreshDomain(WriteWhileLocked);
+			}
+		}
+
+		// Writes to the trace log while it is locked; the error boxes are closed as they show.
+		static void WriteWhileLocked()
+		{
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+			timer.Interval = 200;
+			timer.Tick += delegate {
+				if (System.Windows.Forms.Application.OpenForms.Count > 0)
+					System.Windows.Forms.Application.OpenForms[0].Close();
+			};
+			timer.Start();
+			LogManager.Write("before the lock");
+			using (File.Open(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tracelog.txt"),
+				FileMode.OpenOrCreate, FileAccess.Read, FileShare.None))
+			{
+				LogManager.Write("while it is locked");
+			}
+			timer.Stop();
 		}
 
 		[Test]
