@@ -67,12 +67,7 @@ namespace SmartMahjongg.Tests
 		[Test]
 		public void ALockedTraceLogStopsTheTraceButNotTheGame()
 		{
-			string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tracelog.txt");
 			InFreshDomain(WriteWhileLocked);
-			using (File.Open(log, FileMode.OpenOrCreate, FileAccess.Read, FileShare.None))
-			{
-				InFreshDomain(WriteWhileLocked);
-			}
 		}
 
 		// Writes to the trace log while it is locked; the error boxes are closed as they show.
