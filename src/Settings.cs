@@ -270,7 +270,7 @@ namespace SmartMahjongg
       /// </summary>
       public static CultureInfo Culture
       {
-         get { return (CultureInfo)_currentculture; }
+         get { return _currentculture; }
       }
 
       /// <summary>
@@ -291,7 +291,7 @@ namespace SmartMahjongg
       /// </summary>
       public static string Language
       {
-         get { return (string)_settings.Get("Language"); }
+         get { return _settings.Get("Language"); }
          set {
             if( LanguageIsSupported(value) )
             {
@@ -306,7 +306,7 @@ namespace SmartMahjongg
       /// </summary>
       public static string Tileset
       {
-         get { return (string)_settings.Get("Tileset"); }
+         get { return _settings.Get("Tileset"); }
          set { _settings.Set("Tileset", value); }
       }
 
@@ -315,7 +315,7 @@ namespace SmartMahjongg
       /// </summary>
       public static string Layout
       {
-         get { return (string)_settings.Get("Layout"); }
+         get { return _settings.Get("Layout"); }
          set { _settings.Set("Layout", value); }
       }
 
@@ -441,7 +441,7 @@ namespace SmartMahjongg
       /// <returns></returns>
       public static string GetString(string name)
       {
-         return (string)_resmgr.GetString(name, _currentculture);
+         return _resmgr.GetString(name, _currentculture);
       }
 
       /// <summary>
@@ -453,9 +453,9 @@ namespace SmartMahjongg
       public static string GetString(string name, string language)
       {
          if( _cultures[language] == null ) {
-            return (string)_resmgr.GetString(name, _currentculture);
+            return _resmgr.GetString(name, _currentculture);
          }
-         return (string)_resmgr.GetString(name, (CultureInfo)_cultures[language]);
+         return _resmgr.GetString(name, (CultureInfo)_cultures[language]);
       }
 
 
