@@ -246,7 +246,7 @@ namespace SmartMahjongg {
 		}
 
 		private void StatisticForm_Resize(object sender, System.EventArgs e) {
-			this.panel1.Left = (int)((Width - panel1.Width)/2);
+			this.panel1.Left = (Width - panel1.Width)/2;
 		}
 	}
 }
