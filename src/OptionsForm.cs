@@ -296,12 +296,12 @@ namespace SmartMahjongg
 			
 			foreach (string culture in Settings.SupportedLanguages)
 			{
-				string cultureRaw = 
+				string cultureKey = 
 					"culture" + culture.ToUpper();
 				this.listLanguage.Items[Settings.SupportedLanguages.IndexOf(culture)] = 
 					string.Format("{0} ({1})", 
-					Settings.GetString(cultureRaw, culture), 
-					Settings.GetString(cultureRaw));
+					Settings.GetString(cultureKey, culture), 
+					Settings.GetString(cultureKey));
 			}
 
 			int currentLanguageIndex = 
