@@ -63,43 +63,33 @@ namespace SmartMahjongg
 		{
 			// Assembly Name
 			Assembly asm = Assembly.GetExecutingAssembly();
-			string assemblyName = asm.GetName().Name;
-			Write("Assembly Name: " + assemblyName);
+			Write("Assembly Name: " + asm.GetName().Name);
 
 			// Assembly Path
-			string assemblyPath = Path.GetDirectoryName(asm.Location);
-			Write("Assembly Path: " + assemblyPath);
+			Write("Assembly Path: " + Path.GetDirectoryName(asm.Location));
 
 			// Assembly Version
-			string assemblyVersion = asm.GetName().Version.ToString();
-			Write("Assembly Version: " + assemblyVersion);
+			Write("Assembly Version: " + asm.GetName().Version.ToString());
 
 			// OS Version
-			string osVersion = System.Environment.OSVersion.ToString();
-			Write("OS Version: " + osVersion);
+			Write("OS Version: " + System.Environment.OSVersion.ToString());
 
 			// Compact Framework Version
-			string cfVersion = System.Environment.Version.ToString();
-			Write(".NETCF Version: " + cfVersion);
+			Write(".NETCF Version: " + System.Environment.Version.ToString());
 
 			// Memory
-			string memory = System.GC.GetTotalMemory(false).ToString();
-			Write("GC total memory bytes allocated: " + memory);
+			Write("GC total memory bytes allocated: " + System.GC.GetTotalMemory(false).ToString());
 
 			// Current UI Culture Name
-			string currentCultureName = System.Globalization.CultureInfo.CurrentUICulture.Name;
-			Write("Current UI Culture: " + currentCultureName);
+			Write("Current UI Culture: " + System.Globalization.CultureInfo.CurrentUICulture.Name);
 
 			// Current UI Culture Parent Name
-			string currentCultureParentName = System.Globalization.CultureInfo.CurrentUICulture.Parent.Name;
-			Write("Current UI Culture Parent: " + currentCultureParentName);
+			Write("Current UI Culture Parent: " + System.Globalization.CultureInfo.CurrentUICulture.Parent.Name);
 	
 			// Screen bounds
-			string screenWidth = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width.ToString();
-			Write("Screen Width: " + screenWidth);
+			Write("Screen Width: " + System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width.ToString());
 
-			string screenHeight = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height.ToString();
-			Write("Screen Height: " + screenHeight);
+			Write("Screen Height: " + System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height.ToString());
 		}
 	}
 }
